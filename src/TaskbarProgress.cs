@@ -1,0 +1,98 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace ZisuiC {
+	#region BMP定義
+	/// <summary>
+	/// BITMAPFILEHEADER構造体
+	/// </summary>
+	[StructLayout(LayoutKind.Sequential, Pack = 1)]
+	public struct BITMAPFILEHEADER {
+		//misalignment BmpHeader 
+		public UInt16 bfType;
+		public UInt32 bfSize;
+		public UInt16 bfReserved1;
+		public UInt16 bfReserved2;
+		public UInt32 bfOffBits;
+	}
+	#endregion
+
+	#region 唐突にCOMとか使い出す
+	/// <summary>
+	/// タスクバーリスト定義
+	/// </summary>
+	[
+		ComImport(),
+		Guid("56FDF342-FD6D-11D0-958A-006097C9A090"),
+		InterfaceType(ComInterfaceType.InterfaceIsIUnknown)
+	]
+	public interface ITaskbarList
+	{
+		/// <summary>
+		/// 初期化?
+		/// </summary>
+		void HrInit();
+		/// <summary>
+		/// タブを追加
+		/// </summary>
+		/// <param name="hwnd"></param>
+		void AddTab([In] IntPtr hwnd);
+		/// <summary>
+		/// タブを削除
+		/// </summary>
+		/// <param name="hwnd"></param>
+		void DeleteTab([In] IntPtr hwnd);
+		/// <summary>
+		/// タブをアクティブに
+		/// </summary>
+		/// <param name="hwnd"></param>
+		void ActivateTab([In] IntPtr hwnd);
+		/// <summary>
+		/// タブを有効化
+		/// </summary>
+		/// <param name="hwnd"></param>
+		void SetActivateAlt([In] IntPtr hwnd);
+	}
+	/// <summary>
+	/// ITaskbarList拡張
+	/// </summary>
+	[
+		ComImport(),
+		Guid("602D4995-B13A-429B-A66E-1935E44F4317"),
+		InterfaceType(ComInterfaceType.InterfaceIsIUnknown)
+	]
+	public interface ITaskbarList2 : ITaskbarList
+	{
+		/// <summary>
+		/// 初期化?
+		/// </summary>
+		new void HrInit();
+		/// <summary>
+		/// タブを追加
+		/// </summary>
+		/// <param name="hwnd"></param>
+		new void AddTab([In] IntPtr hwnd);
+		/// <summary>
+		/// タブを削除
+		/// </summary>
+		/// <param name="hwnd"></param>
+		new void DeleteTab([In] IntPtr hwnd);
+		/// <summary>
+		/// タブをアクティブに
+		/// </summary>
+		/// <param name="hwnd"></param>
+		new void ActivateTab([In] IntPtr hwnd);
+		/// <summary>
+		/// タブを有効化
+		/// </summary>
+		/// <param name="hwnd"></param>
+		new void SetActivateAlt([In] IntPtr hwnd);
+		/// <summary>
+		/// フルスクリーンウィンドウのマーク
+		/// </summary>
+		/// <param name="hwnd"></param>
+		/// <param name="fFullscreen"></param>
+		void MarkFullscreenWindow([In] IntPtr hwnd, [In] Int32 fFullscreen);
+	}
+	#endregion
+}
