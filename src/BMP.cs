@@ -102,7 +102,7 @@ namespace ZisuiC {
 		/// The result is clamped to the 0 to 255 range.
 		/// </summary>
 		private byte GetAlphaBlend(int a, int v){
-			v = (v * a + 0xff) / 0xff - a;
+			v = v * a / 0xff + 0xff - a;
 			if(v > 0xff){
 				v = 0xff;
 			} else if(v < 0){
@@ -164,7 +164,7 @@ namespace ZisuiC {
 				case PixelFormat.Format32bppArgb: {
 					uint value = *(uint*)(((int*)this.bits) + (y * (row >> 2) + x));
 					uint a = ((uint)value >> 24) & 0xff;
-					color = Color.FromArgb(this.GetAlphaBlend((int)a,(int)((value >> 16) & 0xff)),this.GetAlphaBlend((int)a,(int)((value >> 8) & 0xff)),(byte)(value & 0xff));
+					color = Color.FromArgb(this.GetAlphaBlend((int)a,(int)((value >> 16) & 0xff)),this.GetAlphaBlend((int)a,(int)((value >> 8) & 0xff)),this.GetAlphaBlend((int)a,(int)(value & 0xff)));
 					break;
 				}
 				default:
@@ -213,8 +213,8 @@ namespace ZisuiC {
 				scale = 1.0;
 			}
 
-			bw = (int) (w / scale + 0.5);
-			bh = (int) (h / scale + 0.5);
+			bw = (int) Math.Ceiling(w / scale);
+			bh = (int) Math.Ceiling(h / scale);
 
 			binbuf = new byte[bh * bw];
 

@@ -437,7 +437,7 @@ namespace ZisuiC
 				// The destination mirrors the source subfolder layout with the extension swapped,
 				// so a.jpg and a.png in one folder map to the same output and the second one is
 				// skipped.
-				string dest = cparam.dest + Path.GetFileNameWithoutExtension(srcname.Substring(cparam.src.Length)) + "." + ext;
+				string dest = cparam.dest + Path.ChangeExtension(srcname.Substring(cparam.src.Length), ext);
 				// An existing output file is never overwritten, which lets an interrupted run be
 				// restarted without redoing finished pages.
 				if (File.Exists(dest))

@@ -95,7 +95,7 @@ namespace ZisuiC {
 			if (!this.ignore_change) {
 				this.pt_trim1 = new PointF((float)mform.numLeft.Value, (float)mform.numTop.Value);
 				this.pt_trim2 = new PointF((float)mform.numRight.Value, (float)mform.numBottom.Value);
-				Invalidate();
+				OnSizeChanged(e);
 			}
 		}
 		/// <summary>
@@ -411,16 +411,16 @@ namespace ZisuiC {
 			// and tall.
 			if (pt_trim1.X == pt_trim2.X) pt_trim1.X = pt_trim2.X - 0.1f;
 			if (pt_trim1.Y == pt_trim2.Y) pt_trim1.Y = pt_trim2.Y - 0.1f;
-			// The clamps keep pt_trim1 within 0 to 100 and pt_trim2 within 0.1 to 100.
+			// The clamps keep pt_trim1 within 0 to 99.9 and pt_trim2 within 0.1 to 100.
 			if (pt_trim1.X < 0.0f) {
 				pt_trim1.X = 0.0f;
 			} else if (pt_trim1.X > 99.9f) {
-				pt_trim1.X = 100.0f;
+				pt_trim1.X = 99.9f;
 			}
 			if (pt_trim1.Y < 0.0f) {
 				pt_trim1.Y = 0.0f;
 			} else if (pt_trim1.Y > 99.9f) {
-				pt_trim1.Y = 100.0f;
+				pt_trim1.Y = 99.9f;
 			}
 			if (pt_trim2.X < 0.1f) {
 				pt_trim2.X = 0.1f;

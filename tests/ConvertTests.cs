@@ -1,0 +1,145 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ZisuiC.Tests {
+	public class ConvertTests {
+		static void Marks(Graphics g){
+			g.FillRectangle(Brushes.Black, 10, 10, 20, 30);
+			g.FillRectangle(Brushes.Red, 50, 20, 30, 10);
+		}
+
+		static void AssertPage(string path, int tolerance){
+			using(Bitmap b = Harness.Load(path)){
+				Assert.Equal(new Size(100, 60), b.Size);
+				AssertNear(Color.Black, b.GetPixel(20, 25), tolerance);
+				AssertNear(Color.Red, b.GetPixel(65, 25), tolerance);
+				AssertNear(Color.White, b.GetPixel(90, 50), tolerance);
+			}
+		}
+
+		static void AssertNear(Color expected, Color actual, int tolerance){
+			Assert.True(System.Math.Abs(expected.R - actual.R) <= tolerance
+				&& System.Math.Abs(expected.G - actual.G) <= tolerance
+				&& System.Math.Abs(expected.B - actual.B) <= tolerance, expected + " != " + actual);
+		}
+
+		[Fact]
+		public void RunConvertsEveryImageOfTheTreeIntoMirroredFolders(){
+			using(Harness h = new Harness()){
+				h.Page("a/p1.png", 100, 60, Marks);
+				h.Page("b/p1.bmp", 100, 60, Marks, ImageFormat.Bmp);
+				h.Page("b/c/p2.gif", 100, 60, Marks, ImageFormat.Gif);
+				h.Page("b/c/p3.TIFF", 100, 60, Marks, ImageFormat.Tiff);
+				File.WriteAllText(Path.Combine(h.Src, "notes.txt"), "not a page");
+
+				List<TaskData> rows = h.Run(1);
+
+				Assert.Equal(4, rows.Count);
+				Assert.All(rows, r => Assert.EndsWith("Finished", r.message));
+				Assert.Equal(4, h.Get<ProgressBar>("pgb").Maximum);
+				foreach(string rel in new string[]{ "a/p1.png", "b/p1.png", "b/c/p2.png", "b/c/p3.png" }){
+					AssertPage(Path.Combine(h.Dest, rel), 8);
+				}
+				Assert.Equal(4, Directory.GetFiles(h.Dest, "*", SearchOption.AllDirectories).Length);
+				Assert.True(h.Get<Panel>("pnlConfig").Enabled);
+			}
+		}
+
+		[Theory]
+		[InlineData(0, "bmp")]
+		[InlineData(2, "jpg")]
+		[InlineData(3, "jpg")]
+		public void EachOutputTypeWritesItsFormat(int type, string ext){
+			using(Harness h = new Harness()){
+				h.Page("p.jpeg", 100, 60, Marks, ImageFormat.Jpeg);
+
+				List<TaskData> rows = h.Run(type);
+
+				Assert.EndsWith("Finished", rows[0].message);
+				string path = Path.Combine(h.Dest, "p." + ext);
+				AssertPage(path, 40);
+				using(Image img = Image.FromFile(path)){
+					Assert.Equal(ext == "bmp" ? ImageFormat.Bmp : ImageFormat.Jpeg, img.RawFormat);
+				}
+			}
+		}
+
+		[Fact]
+		public void JpegQualityFollowsTheChosenType(){
+			long[] sizes = new long[2];
+			for(int i = 0; i < 2; i++){
+				using(Harness h = new Harness()){
+					h.Page("p.png", 300, 200, g => {
+						for(int x = 0; x < 300; x += 3){
+							g.DrawLine(x % 2 == 0 ? Pens.Black : Pens.Blue, x, 0, 300 - x, 200);
+						}
+					});
+					h.Run(2 + i);
+					sizes[i] = new FileInfo(Path.Combine(h.Dest, "p.jpg")).Length;
+				}
+			}
+			Assert.True(sizes[0] > sizes[1], sizes[0] + " <= " + sizes[1]);
+		}
+
+		[Fact]
+		public void ExistingOutputIsSkippedAndKeptOnThisRunAndTheNext(){
+			using(Harness h = new Harness()){
+				h.Page("p.png", 100, 60, Marks);
+				h.Page("q.png", 100, 60, Marks);
+				Directory.CreateDirectory(h.Dest);
+				File.WriteAllText(Path.Combine(h.Dest, "q.bmp"), "earlier");
+
+				List<TaskData> rows = h.Run(0);
+
+				Assert.Contains(rows, r => r.message == "p.png : Finished");
+				Assert.Contains(rows, r => r.message == "q.png : Skipped (already exists)");
+				Assert.Equal("earlier", File.ReadAllText(Path.Combine(h.Dest, "q.bmp")));
+
+				rows = h.Run(0);
+
+				Assert.Equal(2, rows.Count);
+				Assert.All(rows, r => Assert.EndsWith("Skipped (already exists)", r.message));
+			}
+		}
+
+		[Fact]
+		public void TransparentPixelsOfAnRgbaPageAreBlendedOverWhite(){
+			using(Harness h = new Harness()){
+				Directory.CreateDirectory(h.Src);
+				using(Bitmap b = new Bitmap(100, 60, PixelFormat.Format32bppArgb)){
+					using(Graphics g = Graphics.FromImage(b)){
+						g.Clear(Color.White);
+						Marks(g);
+						g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+						g.FillRectangle(new SolidBrush(Color.FromArgb(128, 0, 0, 0)), 0, 0, 5, 5);
+					}
+					b.Save(Path.Combine(h.Src, "p.png"), ImageFormat.Png);
+				}
+
+				h.Run(1);
+
+				string path = Path.Combine(h.Dest, "p.png");
+				AssertPage(path, 0);
+				using(Bitmap b = Harness.Load(path)){
+					AssertNear(Color.FromArgb(127, 127, 127), b.GetPixel(2, 2), 1);
+				}
+			}
+		}
+
+		[Fact]
+		public void PageWhoseReducedSizeRoundsDownIsConverted(){
+			using(Harness h = new Harness()){
+				h.Page("p.png", 1100, 1541, g => g.FillRectangle(Brushes.Black, 0, 1500, 1100, 41));
+				h.Check("rdoRotateManual");
+
+				List<TaskData> rows = h.Run(0);
+
+				Assert.EndsWith("Finished", rows[0].message);
+			}
+		}
+	}
+}
