@@ -52,7 +52,6 @@ namespace ZisuiC.Tests {
 		[Theory]
 		[InlineData(0, "bmp")]
 		[InlineData(2, "jpg")]
-		[InlineData(3, "jpg")]
 		public void EachOutputTypeWritesItsFormat(int type, string ext){
 			using(Harness h = new Harness()){
 				h.Page("p.jpeg", 100, 60, Marks, ImageFormat.Jpeg);

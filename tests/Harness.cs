@@ -88,6 +88,15 @@ namespace ZisuiC.Tests {
 			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[]{ e.GetType() }, null).Invoke(c, new object[]{ e });
 		}
 
+		/// <summary>Renders a form's own painting into a bitmap.</summary>
+		public static Bitmap Paint(Form form){
+			Bitmap canvas = new Bitmap(form.ClientSize.Width, form.ClientSize.Height);
+			using(Graphics g = Graphics.FromImage(canvas)){
+				Raise(form, "OnPaint", new PaintEventArgs(g, form.ClientRectangle));
+			}
+			return canvas;
+		}
+
 		public static DragEventArgs Drop(string path){
 			return new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[]{ path }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
 		}

@@ -7,15 +7,6 @@ using Xunit;
 
 namespace ZisuiC.Tests {
 	public class MainFormTests {
-		/// <summary>Renders a form's own painting into a bitmap.</summary>
-		public static Bitmap Paint(Form form){
-			Bitmap canvas = new Bitmap(form.ClientSize.Width, form.ClientSize.Height);
-			using(Graphics g = Graphics.FromImage(canvas)){
-				Harness.Raise(form, "OnPaint", new PaintEventArgs(g, form.ClientRectangle));
-			}
-			return canvas;
-		}
-
 		static bool Drawn(Bitmap b, Rectangle area){
 			for(int y = area.Top; y < area.Bottom; y++){
 				for(int x = area.Left; x < area.Right; x++){
@@ -69,7 +60,7 @@ namespace ZisuiC.Tests {
 				Assert.Same(h.Form, preview.Owner);
 				Assert.True(preview.Visible);
 				Assert.True(preview.Left > h.Form.Left + h.Form.Width / 2);
-				using(Bitmap b = Paint(preview)){
+				using(Bitmap b = Harness.Paint(preview)){
 					Assert.True(Drawn(b, new Rectangle(0, b.Height / 2 - 10, b.Width, 20)));
 				}
 			}

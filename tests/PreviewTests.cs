@@ -30,7 +30,7 @@ namespace ZisuiC.Tests {
 		}
 
 		static Color Pixel(PreviewForm preview, int x, int y){
-			using(Bitmap b = MainFormTests.Paint(preview)){
+			using(Bitmap b = Harness.Paint(preview)){
 				return b.GetPixel(x, y);
 			}
 		}
@@ -39,7 +39,7 @@ namespace ZisuiC.Tests {
 		public void DroppedImageIsShownToFitWithAGridUntilDoubleClicked(){
 			using(Harness h = new Harness()){
 				PreviewForm preview = Show(h, Color.Black);
-				using(Bitmap b = MainFormTests.Paint(preview)){
+				using(Bitmap b = Harness.Paint(preview)){
 					Assert.Equal(0, b.GetPixel(200, 140).A);
 					Assert.Equal(Color.Black.ToArgb(), b.GetPixel(15, 165).ToArgb());
 					Assert.True(b.GetPixel(10, 165).R > 0);
