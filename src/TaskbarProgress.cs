@@ -15,58 +15,6 @@ namespace ZisuiC {
 		public UInt16 bfReserved2;
 		public UInt32 bfOffBits;
 	}
-	/// <summary>
-	/// タスクバー進捗状態
-	/// </summary>
-	public enum TBPFLAG
-	{
-		TBPF_NOPROGRESS = 0,
-		TBPF_NORMAL = 0x2,
-	}
-	/// <summary>
-	/// ITaskbarList2拡張(進捗表示)
-	/// </summary>
-	[
-		ComImport(),
-		Guid("EA1AFB91-9E28-4B86-90E9-9E9F8A5EEFAF"),
-		InterfaceType(ComInterfaceType.InterfaceIsIUnknown)
-	]
-	public interface ITaskbarList3 : ITaskbarList2
-	{
-		new void HrInit();
-		new void AddTab([In] IntPtr hwnd);
-		new void DeleteTab([In] IntPtr hwnd);
-		new void ActivateTab([In] IntPtr hwnd);
-		new void SetActivateAlt([In] IntPtr hwnd);
-		new void MarkFullscreenWindow([In] IntPtr hwnd, [In] Int32 fFullscreen);
-		/// <summary>
-		/// 進捗値を設定
-		/// </summary>
-		void SetProgressValue([In] IntPtr hwnd, [In] UInt64 ullCompleted, [In] UInt64 ullTotal);
-		/// <summary>
-		/// 進捗状態を設定
-		/// </summary>
-		void SetProgressState([In] IntPtr hwnd, [In] TBPFLAG tbpFlags);
-	}
-	/// <summary>
-	/// タスクバーリスト(シェルのコクラス)
-	/// </summary>
-	[
-		ComImport(),
-		Guid("EA1AFB91-9E28-4B86-90E9-9E9F8A5EEFAF"),
-		CoClass(typeof(TaskbarList))
-	]
-	public interface TaskbarListClass : ITaskbarList3
-	{
-	}
-	[
-		ComImport(),
-		Guid("56FDF344-FD6D-11D0-958A-006097C9A090"),
-		ClassInterface(ClassInterfaceType.None)
-	]
-	public class TaskbarList
-	{
-	}
 	#endregion
 
 	#region 唐突にCOMとか使い出す
@@ -145,6 +93,61 @@ namespace ZisuiC {
 		/// <param name="hwnd"></param>
 		/// <param name="fFullscreen"></param>
 		void MarkFullscreenWindow([In] IntPtr hwnd, [In] Int32 fFullscreen);
+	}
+	/// <summary>
+	/// タスクバー進捗状態
+	/// </summary>
+	public enum TBPFLAG
+	{
+		TBPF_NOPROGRESS = 0,
+		TBPF_NORMAL = 0x2,
+	}
+	/// <summary>
+	/// ITaskbarList2拡張(進捗表示)
+	/// </summary>
+	[
+		ComImport(),
+		Guid("EA1AFB91-9E28-4B86-90E9-9E9F8A5EEFAF"),
+		InterfaceType(ComInterfaceType.InterfaceIsIUnknown)
+	]
+	public interface ITaskbarList3 : ITaskbarList2
+	{
+		new void HrInit();
+		new void AddTab([In] IntPtr hwnd);
+		new void DeleteTab([In] IntPtr hwnd);
+		new void ActivateTab([In] IntPtr hwnd);
+		new void SetActivateAlt([In] IntPtr hwnd);
+		new void MarkFullscreenWindow([In] IntPtr hwnd, [In] Int32 fFullscreen);
+		/// <summary>
+		/// 進捗値を設定
+		/// </summary>
+		void SetProgressValue([In] IntPtr hwnd, [In] UInt64 ullCompleted, [In] UInt64 ullTotal);
+		/// <summary>
+		/// 進捗状態を設定
+		/// </summary>
+		void SetProgressState([In] IntPtr hwnd, [In] TBPFLAG tbpFlags);
+	}
+	/// <summary>
+	/// タスクバーリスト(new でコクラス TaskbarList を作る)
+	/// </summary>
+	[
+		ComImport(),
+		Guid("EA1AFB91-9E28-4B86-90E9-9E9F8A5EEFAF"),
+		CoClass(typeof(TaskbarList))
+	]
+	public interface TaskbarListClass : ITaskbarList3
+	{
+	}
+	/// <summary>
+	/// シェルのタスクバーリストのコクラス
+	/// </summary>
+	[
+		ComImport(),
+		Guid("56FDF344-FD6D-11D0-958A-006097C9A090"),
+		ClassInterface(ClassInterfaceType.None)
+	]
+	public class TaskbarList
+	{
 	}
 	#endregion
 }
