@@ -6,6 +6,7 @@
  */
 #include <stdio.h>
 #include <stdlib.h>
+#include <iconv.h>
 #include <jpeglib.h>
 
 /* The file name comes as UTF-16 (LPWStr); fopen wants UTF-8. */
@@ -15,30 +16,11 @@ static char *utf8_name(const unsigned short *name)
 	while (name[n]) {
 		n++;
 	}
-	char *out = malloc(n * 3 + 1);
-	char *p = out;
-	for (size_t i = 0; i < n; i++) {
-		unsigned long c = name[i];
-		if (c >= 0xd800 && c < 0xdc00 && name[i + 1] >= 0xdc00 && name[i + 1] < 0xe000) {
-			c = 0x10000 + ((c - 0xd800) << 10) + (name[++i] - 0xdc00);
-		}
-		if (c < 0x80) {
-			*p++ = (char)c;
-		} else if (c < 0x800) {
-			*p++ = (char)(0xc0 | (c >> 6));
-			*p++ = (char)(0x80 | (c & 0x3f));
-		} else if (c < 0x10000) {
-			*p++ = (char)(0xe0 | (c >> 12));
-			*p++ = (char)(0x80 | ((c >> 6) & 0x3f));
-			*p++ = (char)(0x80 | (c & 0x3f));
-		} else {
-			*p++ = (char)(0xf0 | (c >> 18));
-			*p++ = (char)(0x80 | ((c >> 12) & 0x3f));
-			*p++ = (char)(0x80 | ((c >> 6) & 0x3f));
-			*p++ = (char)(0x80 | (c & 0x3f));
-		}
-	}
-	*p = 0;
+	size_t in_left = n * 2, out_left = n * 3 + 1;
+	char *in = (char *)name, *out = calloc(out_left, 1), *p = out;
+	iconv_t cd = iconv_open("UTF-8", "UTF-16LE");
+	iconv(cd, &in, &in_left, &p, &out_left);
+	iconv_close(cd);
 	return out;
 }
 
@@ -67,18 +49,12 @@ int SaveAsJpeg(const unsigned short *filename, int quality, int gray, int row, i
 	unsigned char *line = malloc((size_t)width * 3);
 	while (cinfo.next_scanline < cinfo.image_height) {
 		unsigned char *src = buf + (size_t)(height - 1 - cinfo.next_scanline) * row;
-		if (gray) {
-			for (int x = 0; x < width; x++) {
-				line[x] = src[x];
-			}
-		} else {
-			for (int x = 0; x < width; x++) {
-				line[x * 3] = src[x * 3 + 2];
-				line[x * 3 + 1] = src[x * 3 + 1];
-				line[x * 3 + 2] = src[x * 3];
-			}
+		for (int x = 0; x < width && !gray; x++) {
+			line[x * 3] = src[x * 3 + 2];
+			line[x * 3 + 1] = src[x * 3 + 1];
+			line[x * 3 + 2] = src[x * 3];
 		}
-		jpeg_write_scanlines(&cinfo, &line, 1);
+		jpeg_write_scanlines(&cinfo, gray ? &src : &line, 1);
 	}
 	free(line);
 
