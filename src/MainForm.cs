@@ -411,6 +411,11 @@ namespace ZisuiC
 			{
 				cts.Cancel();
 			}
+			catch (TaskSchedulerException)
+			{
+				// Parallel.For wraps an abort that lands while this thread converts a file.
+				cts.Cancel();
+			}
 		}
 
 		private unsafe void ConvDirs(int index, ParallelLoopState pls)
@@ -445,6 +450,7 @@ namespace ZisuiC
 					task.progress = -1;
 					task.icon    = Properties.Resources.img_Finish;
 					task.message = ofname + Properties.Resources.str_Skipped;
+					this.lstTask.Invalidate();
 					return;
 				}
 				Directory.CreateDirectory(Path.GetDirectoryName(dest));

@@ -98,10 +98,14 @@ namespace ZisuiC.Tests {
 				Assert.Contains(rows, r => r.message == "q.png : Skipped (already exists)");
 				Assert.Equal("earlier", File.ReadAllText(Path.Combine(h.Dest, "q.bmp")));
 
+				// Each row is repainted once it reads skipped.
+				bool repainted = false;
+				h.Get<ListBoxEx>("lstTask").Invalidated += (s, e) => repainted = h.Rows().Count == 2 && h.Rows().TrueForAll(r => r.message.EndsWith("Skipped (already exists)"));
 				rows = h.Run(0);
 
 				Assert.Equal(2, rows.Count);
 				Assert.All(rows, r => Assert.EndsWith("Skipped (already exists)", r.message));
+				Assert.True(repainted);
 			}
 		}
 

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
@@ -142,6 +144,10 @@ namespace ZisuiC.Tests {
 
 				h.RunButton.PerformClick();
 
+				// The test host outlives an exception that ends the run's thread; the program does
+				// not. The run's token shows that the thread caught the abort, wrapped or not.
+				ParallelOptions po = (ParallelOptions)typeof(MainForm).GetField("po", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(h.Form);
+				Assert.True(po.CancellationToken.IsCancellationRequested);
 				Assert.Equal("Run", h.RunButton.Text);
 				Assert.True(h.Get<Panel>("pnlConfig").Enabled);
 				Harness.Pump(() => h.Rows().TrueForAll(r => r.message.EndsWith("Finished") || r.message.EndsWith("Canceled")), 30000);
