@@ -186,10 +186,10 @@ namespace ZisuiC {
 			bool isGrayScale = false;
 			if(bmp.PixelFormat == PixelFormat.Format8bppIndexed){
 				isGrayScale = true;
-				// The palette counts as grayscale only when entry k equals 255 - k, with entry 0
-				// white. The check expects 256 palette entries.
-				for(int i = 255; i >= 0; i--){
-					Color c = bmp.Palette.Entries[255 - i];
+				// The palette counts as grayscale only when entry k is the gray k, so that the index
+				// is the gray value. The check expects 256 palette entries.
+				for(int i = 0; i < 256; i++){
+					Color c = bmp.Palette.Entries[i];
 					if(c.R != i || c.G != i || c.B != i){
 						isGrayScale = false;
 						break;

@@ -586,6 +586,16 @@ namespace ZisuiC
 					Bitmap work = new Bitmap(
 						tileData.width, tileData.height,
 						tileData.palette == 8 ? PixelFormat.Format8bppIndexed : PixelFormat.Format24bppRgb);
+					if (tileData.palette == 8)
+					{
+						// The 8-bit buffer holds gray values, so its bitmap gets the gray ramp.
+						ColorPalette gray = work.Palette;
+						for (int i = 0; i < 256; i++)
+						{
+							gray.Entries[i] = Color.FromArgb(i, i, i);
+						}
+						work.Palette = gray;
+					}
 					BitmapData wdata = work.LockBits(
 						new Rectangle(0, 0, tileData.width, tileData.height),
 						ImageLockMode.WriteOnly,

@@ -133,6 +133,47 @@ namespace ZisuiC.Tests {
 			}
 		}
 
+		/// <summary>
+		/// An 8-bit page whose palette entry k is the gray k, or 255 - k when reversed: white paper
+		/// with a dark mark (gray 20) and a mid-gray one (gray 128), where Marks draws its two.
+		/// </summary>
+		[Theory]
+		[InlineData(1, false)]
+		[InlineData(0, false)]
+		[InlineData(1, true)]
+		public void EightBitGrayPageKeepsItsGrays(int type, bool reversed){
+			using(Harness h = new Harness()){
+				Directory.CreateDirectory(h.Src);
+				using(Bitmap b = new Bitmap(100, 60, PixelFormat.Format8bppIndexed)){
+					ColorPalette palette = b.Palette;
+					for(int i = 0; i < 256; i++){
+						int v = reversed ? 255 - i : i;
+						palette.Entries[i] = Color.FromArgb(v, v, v);
+					}
+					b.Palette = palette;
+					BitmapData data = b.LockBits(new Rectangle(0, 0, 100, 60), ImageLockMode.WriteOnly, b.PixelFormat);
+					byte[] row = new byte[data.Stride];
+					for(int y = 0; y < 60; y++){
+						for(int x = 0; x < 100; x++){
+							int gray = x >= 10 && x < 30 && y >= 10 && y < 40 ? 20 : x >= 50 && x < 80 && y >= 20 && y < 30 ? 128 : 255;
+							row[x] = (byte)(reversed ? 255 - gray : gray);
+						}
+						System.Runtime.InteropServices.Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+					}
+					b.UnlockBits(data);
+					b.Save(Path.Combine(h.Src, "p.bmp"), ImageFormat.Bmp);
+				}
+
+				h.Run(type);
+
+				using(Bitmap b = Harness.Load(Path.Combine(h.Dest, type == 1 ? "p.png" : "p.bmp"))){
+					AssertNear(Color.FromArgb(20, 20, 20), b.GetPixel(20, 25), 0);
+					AssertNear(Color.FromArgb(128, 128, 128), b.GetPixel(65, 25), 0);
+					AssertNear(Color.White, b.GetPixel(90, 50), 0);
+				}
+			}
+		}
+
 		[Fact]
 		public void PageWhoseReducedSizeRoundsDownIsConverted(){
 			using(Harness h = new Harness()){
