@@ -226,31 +226,35 @@ namespace ZisuiC {
 
 			bep.LockBits();
 
-			for(int y = 0; y < h; y++){
-				int ry = h - y - 1;
-				// Progress runs from 0 to 1000, and this call throws OperationCanceledException
-				// when the loop is told to stop.
-				task.UpdateProgress(1000 * y / h);
-				for(int x = 0; x < w; x++){
-					byte a;
-					if(isGrayScale){
-						a = bep.GetGrayScale(x, ry);
-						buf[y * w + x] = a;
-					}else{
-						Color c = bep.GetColor(x, ry);
-						int index = y * pi.stride + x * pi.step;
-						buf[index] = c.B;
-						buf[index + 1] = c.G;
-						buf[index + 2] = c.R;
-						// The darkest channel decides the pixel, so colored ink still counts as
-						// dark.
-						a = Math.Min(c.R, Math.Min(c.G, c.B));
+			// The bitmap is unlocked even when a cancel ends the loop.
+			try{
+				for(int y = 0; y < h; y++){
+					int ry = h - y - 1;
+					// Progress runs from 0 to 1000, and this call throws OperationCanceledException
+					// when the loop is told to stop.
+					task.UpdateProgress(1000 * y / h);
+					for(int x = 0; x < w; x++){
+						byte a;
+						if(isGrayScale){
+							a = bep.GetGrayScale(x, ry);
+							buf[y * w + x] = a;
+						}else{
+							Color c = bep.GetColor(x, ry);
+							int index = y * pi.stride + x * pi.step;
+							buf[index] = c.B;
+							buf[index + 1] = c.G;
+							buf[index + 2] = c.R;
+							// The darkest channel decides the pixel, so colored ink still counts as
+							// dark.
+							a = Math.Min(c.R, Math.Min(c.G, c.B));
+						}
+						min = Math.Min(min, a);
+						max = Math.Max(max, a);
 					}
-					min = Math.Min(min, a);
-					max = Math.Max(max, a);
 				}
+			}finally{
+				bep.UnlockBits();
 			}
-			bep.UnlockBits();
 
 			// The threshold is the midpoint of the observed range. For min 20 and max 220 it is
 			// 120.
@@ -301,6 +305,7 @@ namespace ZisuiC {
 			}
 			bmp.UnlockBits(bmdata);
 			bmp.Save(path, ImageFormat.Bmp);
+			bmp.Dispose();
 		}
 
 		/// <summary>

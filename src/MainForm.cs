@@ -416,6 +416,17 @@ namespace ZisuiC
 				// Parallel.For wraps an abort that lands while this thread converts a file.
 				cts.Cancel();
 			}
+			catch (Exception e)
+			{
+				// A destination that cannot be created is reported as the input checks report a
+				// missing folder, and the window returns to idle.
+				Invoke(new MethodInvoker(()=> {
+					this.pnlConfig.Enabled = true;
+					SetButtonText(Properties.Resources.str_Run);
+					MessageBox.Show(e.Message, Properties.Resources.str_Information, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				}));
+				this.thread = null;
+			}
 		}
 
 		private unsafe void ConvDirs(int index, ParallelLoopState pls)
@@ -461,6 +472,7 @@ namespace ZisuiC
 				int row, width;
 				byte[] buf;
 				PixelInfo tileData = BitmapEx.CreateImageBuffer(sp, out buf, out row, out width, task);
+				sp.Dispose();
 				double deg;
 				if (float.IsNaN(cparam.rotate))
 				{
@@ -537,7 +549,7 @@ namespace ZisuiC
 
 					for (int y = t; y < b; y++)
 					{
-						task.UpdateProgress(1000 * y / ret.height);
+						task.UpdateProgress(1000 * (y - t) / ret.height);
 						// Buffer rows are stored bottom-up, so image row y is read from index
 						// height - y - 1 and written to the matching bottom-up row of the cropped
 						// buffer.
@@ -560,6 +572,7 @@ namespace ZisuiC
 				{
 					// Types 2 and 3 both write JPEG, at quality 90 and 80 respectively.
 					int quality = cparam.type == 2 ? 90 : 80;
+					bool saved;
 					// The buffer is pinned only for the duration of the native save call.
 					fixed (byte* bp = tileData.buf)
 					{
@@ -567,12 +580,17 @@ namespace ZisuiC
 						// must be present for the process bitness.
 						if (IntPtr.Size == 8)
 						{
-							SaveAsJpeg64(dest, quality, tileData.palette == 8, tileData.stride, tileData.width, tileData.height, new IntPtr(bp));
+							saved = SaveAsJpeg64(dest, quality, tileData.palette == 8, tileData.stride, tileData.width, tileData.height, new IntPtr(bp));
 						}
 						else
 						{
-							SaveAsJpeg(dest, quality, tileData.palette == 8, tileData.stride, tileData.width, tileData.height, new IntPtr(bp));
+							saved = SaveAsJpeg(dest, quality, tileData.palette == 8, tileData.stride, tileData.width, tileData.height, new IntPtr(bp));
 						}
+					}
+					// The writer returns false when it could not write the file.
+					if (!saved)
+					{
+						throw new IOException();
 					}
 				}
 				else

@@ -132,7 +132,7 @@ namespace ZisuiC {
 				CreateParams cp = base.CreateParams;
 				// Setting CS_HREDRAW repaints the whole window when its width changes, because the
 				// image is centred.
-				cp.ClassStyle |= 0x0200; // CS_HREDRAW
+				cp.ClassStyle |= 0x0002; // CS_HREDRAW
 				return cp;
 			}
 		}
@@ -235,6 +235,7 @@ namespace ZisuiC {
 				g.Transform = mat;
 				g.DrawImage(bmp, new Rectangle(0, 0, bw, bh), new Rectangle(0, 0, bw, bh), GraphicsUnit.Pixel);
 				g.ResetTransform();
+				mat.Dispose();
 				g.ResetClip();
 
 				// グリッド
@@ -245,6 +246,7 @@ namespace ZisuiC {
 				for (int x = drc.Left; x <= drc.Right; x += 10) {
 					g.DrawLine(grid, x, drc.Top, x, drc.Bottom);
 				}
+				grid.Dispose();
 
 				if (mform.rdoTrimManual.Checked) {
 					// トリミング枠
@@ -566,6 +568,13 @@ namespace ZisuiC {
 				if(components != null)
 				{
 					components.Dispose();
+				}
+				// bmp is cleared as a double-click clears it, since the main window's fields still
+				// raise this form's handlers once it is closed.
+				if(bmp != null)
+				{
+					bmp.Dispose();
+					bmp = null;
 				}
 			}
 			base.Dispose(disposing);

@@ -90,16 +90,20 @@ namespace ZisuiC.Tests {
 		[Fact]
 		public void MissingSourceOrDestinationWarnsAndStartsNothing(){
 			using(Harness h = new Harness()){
-				foreach(bool sourceExists in new bool[]{ false, true }){
-					if(sourceExists){
+				string file = Path.Combine(h.Dir, "file");
+				File.WriteAllText(file, "");
+				// The last destination can't be made, which shows only once the run has begun.
+				foreach(string dest in new string[]{ h.Dest, "", Path.Combine(file, "out") }){
+					if(dest != h.Dest){
 						h.Page("p.png", 10, 10, g => {});
 					}
 					h.Get<TextBox>("txtSrc").Text = h.Src;
-					h.Get<TextBox>("txtDest").Text = sourceExists ? "" : h.Dest;
+					h.Get<TextBox>("txtDest").Text = dest;
 					List<Form> dialogs = AnswerDialogs(false);
 					h.RunButton.PerformClick();
+					Harness.Pump(() => dialogs.Count == 1 && h.RunButton.Text == "Run", 30000);
 					Assert.Equal("Information", Assert.Single(dialogs).Text);
-					Assert.Equal("Run", h.RunButton.Text);
+					Assert.True(h.Get<Panel>("pnlConfig").Enabled);
 					Assert.Empty(h.Rows());
 				}
 				Assert.False(Directory.Exists(h.Dest));
