@@ -106,7 +106,7 @@ namespace ZisuiC
 			{
 				this.taskbar = null;
 			}
-			OnRoateChecked(this, e);
+			OnRotateChecked(this, e);
 			OnTrimChecked(this, e);
 
 			pvform = new PreviewForm(this);
@@ -662,7 +662,7 @@ namespace ZisuiC
 			}
 		}
 
-		private void OnRoateChecked(object sender, EventArgs e)
+		private void OnRotateChecked(object sender, EventArgs e)
 		{
 			this.numRotate.Enabled = rdoRotateManual.Checked;
 			this.numRotateLimit.Enabled = rdoRotateAuto.Checked;
@@ -980,7 +980,7 @@ namespace ZisuiC
 			resources.ApplyResources(this.rdoRotateManual, "rdoRotateManual");
 			this.rdoRotateManual.Name = "rdoRotateManual";
 			this.rdoRotateManual.UseVisualStyleBackColor = true;
-			this.rdoRotateManual.CheckedChanged += new System.EventHandler(this.OnRoateChecked);
+			this.rdoRotateManual.CheckedChanged += new System.EventHandler(this.OnRotateChecked);
 			// 
 			// rdoRotateAuto
 			// 
@@ -989,7 +989,7 @@ namespace ZisuiC
 			this.rdoRotateAuto.Name = "rdoRotateAuto";
 			this.rdoRotateAuto.TabStop = true;
 			this.rdoRotateAuto.UseVisualStyleBackColor = true;
-			this.rdoRotateAuto.CheckedChanged += new System.EventHandler(this.OnRoateChecked);
+			this.rdoRotateAuto.CheckedChanged += new System.EventHandler(this.OnRotateChecked);
 			// 
 			// lblRotate
 			// 
