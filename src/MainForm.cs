@@ -325,14 +325,14 @@ namespace ZisuiC
 			}
 			this.pnlConfig.Enabled = false;
 			SetButtonText(Properties.Resources.str_Cancel);
-			this.thread = new Thread(this.CreateThread);
+			this.thread = new Thread(this.ConvThread);
 			this.cparam = new ConvParam();
 			this.cparam.src = srcDir;
 			this.cparam.dest = destDir;
 			this.cparam.type = this.cmbType.SelectedIndex;
 			this.cparam.limit = (double)this.numRotateLimit.Value;
 			this.cparam.reverse = this.chkReverse.Checked;
-			// NaN marks automatic mode; ConvDirs tests the rotate field with float.IsNaN, so a NaN
+			// NaN marks automatic mode; ConvFile tests the rotate field with float.IsNaN, so a NaN
 			// angle must never come from the manual box.
 			if (this.rdoRotateAuto.Checked)
 			{
@@ -354,7 +354,7 @@ namespace ZisuiC
 				cparam.bottom= (float)this.numBottom.Value;
 				cparam.right= (float)this.numRight.Value;
 			}
-			// trim_type is 0 for none, 1 for automatic and 2 for manual; ConvDirs relies on these
+			// trim_type is 0 for none, 1 for automatic and 2 for manual; ConvFile relies on these
 			// exact values.
 			if (this.rdoTrimNone.Checked)
 			{
@@ -375,7 +375,7 @@ namespace ZisuiC
 		/// Runs on a dedicated thread so the form stays responsive. When it is aborted, the token
 		/// is cancelled so Parallel.For stops scheduling further files.
 		/// </summary>
-		private void CreateThread()
+		private void ConvThread()
 		{
 			CancellationTokenSource cts = new CancellationTokenSource();
 			try
@@ -398,7 +398,7 @@ namespace ZisuiC
 				po.CancellationToken = cts.Token;
 				// One worker per processor; each file is converted independently.
 				po.MaxDegreeOfParallelism = Environment.ProcessorCount;
-				Parallel.For(0, convfiles.Length, po, ConvDirs);
+				Parallel.For(0, convfiles.Length, po, ConvFile);
 				Invoke(new MethodInvoker(()=> {
 					this.pnlConfig.Enabled = true;
 					this.SetProgressVal(0);
@@ -429,7 +429,7 @@ namespace ZisuiC
 			}
 		}
 
-		private unsafe void ConvDirs(int index, ParallelLoopState pls)
+		private unsafe void ConvFile(int index, ParallelLoopState pls)
 		{
 			TaskData task = null;
 			string srcname = convfiles[index];
