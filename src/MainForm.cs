@@ -469,9 +469,9 @@ namespace ZisuiC
 				Bitmap sp = (Bitmap)Image.FromFile(srcname);
 
 				task.message = ofname + Properties.Resources.str_CreateImage;
-				int row, width;
+				int bw, bh;
 				byte[] buf;
-				PixelInfo tileData = BitmapEx.CreateImageBuffer(sp, out buf, out row, out width, task);
+				PixelInfo page = BitmapEx.CreateImageBuffer(sp, out buf, out bw, out bh, task);
 				sp.Dispose();
 				double deg;
 				if (float.IsNaN(cparam.rotate))
@@ -481,7 +481,7 @@ namespace ZisuiC
 					hough.TaskData = task;
 					hough.StepsPerDegree = 4;
 					hough.MinLineIntensity = 100;
-					hough.CreateHoughLines(buf, row, width);
+					hough.CreateHoughLines(buf, bw, bh);
 					deg = hough.GetSlope(cparam.limit);
 				}
 				else
@@ -501,7 +501,7 @@ namespace ZisuiC
 				if ((deg <= -0.5 || deg >= 0.5) && deg != 0.0)
 				{
 					task.message = ofname + string.Format(Properties.Resources.str_Rotate, string.Format("{0:f2}", deg));
-					BitmapEx.RotateBuffer(tileData, angle, task);
+					BitmapEx.RotateBuffer(page, angle, task);
 				}
 
 				if (cparam.trim_type != 0)
@@ -515,8 +515,8 @@ namespace ZisuiC
 						// about the centre by the angle. For a 2000x3000 page turned 1 degree, rh
 						// is about 1803 and r0 about 0.983 rad, giving x0 = 26 and y0 = 17 pixels;
 						// at angle 0 both are 0 and nothing is cut.
-						double ay = tileData.height / 2.0;
-						double ax = tileData.width / 2.0;
+						double ay = page.height / 2.0;
+						double ax = page.width / 2.0;
 						double r0 = Math.Atan2(ay, ax);
 						double r1 = r0 + angle;
 
@@ -525,27 +525,27 @@ namespace ZisuiC
 						int x0 = (int)(rh * Math.Abs(Math.Cos(r1) - Math.Cos(r0)) + 0.5);
 						l = x0;
 						t = y0;
-						r = tileData.width - x0;
-						b = tileData.height - y0;
+						r = page.width - x0;
+						b = page.height - y0;
 					}
 					else
 					{
 						// Manual trim values are percentages of the image size, so left 10.0 on a
 						// 2000-pixel width starts the crop at pixel 200; left and top stay below
 						// right and bottom because OnTrimValueChanged enforces it.
-						l = (int)(cparam.left * tileData.width / 100);
-						t = (int)(cparam.top * tileData.height / 100);
-						r = (int)(cparam.right * tileData.width / 100);
-						b = (int)(cparam.bottom * tileData.height / 100);
+						l = (int)(cparam.left * page.width / 100);
+						t = (int)(cparam.top * page.height / 100);
+						r = (int)(cparam.right * page.width / 100);
+						b = (int)(cparam.bottom * page.height / 100);
 					}
 					PixelInfo ret = new PixelInfo();
 					ret.width = r - l;
 					ret.height = b - t;
-					ret.stride = BitmapEx.GetRowBytes(ret.width, tileData.palette);
+					ret.stride = BitmapEx.GetRowBytes(ret.width, page.palette);
 					ret.buf = new byte[ret.height * ret.stride];
-					ret.step = tileData.step;
+					ret.step = page.step;
 					ret.offset = 0;
-					ret.palette = tileData.palette;
+					ret.palette = page.palette;
 
 					for (int y = t; y < b; y++)
 					{
@@ -553,16 +553,16 @@ namespace ZisuiC
 						// Buffer rows are stored bottom-up, so image row y is read from index
 						// height - y - 1 and written to the matching bottom-up row of the cropped
 						// buffer.
-						int orow = (tileData.height - y - 1) * tileData.stride;
+						int orow = (page.height - y - 1) * page.stride;
 						int nrow = (ret.height - (y - t) - 1) * ret.stride;
 						for (int x = l; x < r; x++)
 						{
 							// Pixels are copied one at a time, step bytes each, so the crop works
 							// for both 8-bit and multi-byte pixels.
-							Array.Copy(tileData.buf, orow + x * tileData.step, ret.buf, nrow + (x - l) * ret.step, tileData.step);
+							Array.Copy(page.buf, orow + x * page.step, ret.buf, nrow + (x - l) * ret.step, page.step);
 						}
 					}
-					tileData = ret;
+					page = ret;
 				}
 
 				task.message = ofname + Properties.Resources.str_Save;
@@ -574,17 +574,17 @@ namespace ZisuiC
 					int quality = cparam.type == 2 ? 90 : 80;
 					bool saved;
 					// The buffer is pinned only for the duration of the native save call.
-					fixed (byte* bp = tileData.buf)
+					fixed (byte* bp = page.buf)
 					{
 						// The native JPEG writer is chosen by pointer size, so the matching DLL
 						// must be present for the process bitness.
 						if (IntPtr.Size == 8)
 						{
-							saved = SaveAsJpeg64(dest, quality, tileData.palette == 8, tileData.stride, tileData.width, tileData.height, new IntPtr(bp));
+							saved = SaveAsJpeg64(dest, quality, page.palette == 8, page.stride, page.width, page.height, new IntPtr(bp));
 						}
 						else
 						{
-							saved = SaveAsJpeg(dest, quality, tileData.palette == 8, tileData.stride, tileData.width, tileData.height, new IntPtr(bp));
+							saved = SaveAsJpeg(dest, quality, page.palette == 8, page.stride, page.width, page.height, new IntPtr(bp));
 						}
 					}
 					// The writer returns false when it could not write the file.
@@ -602,9 +602,9 @@ namespace ZisuiC
 						ext = ".png";
 					}
 					Bitmap work = new Bitmap(
-						tileData.width, tileData.height,
-						tileData.palette == 8 ? PixelFormat.Format8bppIndexed : PixelFormat.Format24bppRgb);
-					if (tileData.palette == 8)
+						page.width, page.height,
+						page.palette == 8 ? PixelFormat.Format8bppIndexed : PixelFormat.Format24bppRgb);
+					if (page.palette == 8)
 					{
 						// The 8-bit buffer holds gray values, so its bitmap gets the gray ramp.
 						ColorPalette gray = work.Palette;
@@ -615,19 +615,19 @@ namespace ZisuiC
 						work.Palette = gray;
 					}
 					BitmapData wdata = work.LockBits(
-						new Rectangle(0, 0, tileData.width, tileData.height),
+						new Rectangle(0, 0, page.width, page.height),
 						ImageLockMode.WriteOnly,
 						work.PixelFormat);
-					for (int y = 0; y < tileData.height; y++)
+					for (int y = 0; y < page.height; y++)
 					{
 						// The bitmap is top-down while the buffer is bottom-up, so rows are
 						// flipped on the way out.
-						int srcrow = tileData.height - y - 1;
-						for (int x = 0; x < tileData.width; x++)
+						int srcrow = page.height - y - 1;
+						for (int x = 0; x < page.width; x++)
 						{
 							Marshal.Copy(
-								tileData.buf, srcrow * tileData.stride + x * tileData.step,
-								wdata.Scan0 + y * wdata.Stride + x * tileData.step, tileData.step);
+								page.buf, srcrow * page.stride + x * page.step,
+								wdata.Scan0 + y * wdata.Stride + x * page.step, page.step);
 						}
 					}
 					work.UnlockBits(wdata);
