@@ -91,11 +91,11 @@ namespace ZisuiC {
 
 		private unsafe byte Get4bitPalette(int x, int y){
 			// Even x takes the high nibble (shift 4) and odd x the low nibble (shift 0).
-			return (byte) ((this.bits[y * row + (x >> 1)] >> (((((byte)x) & 1) ^ 1) << 2)) & 15);
+			return (byte) ((this.bits[y * row + (x >> 1)] >> (((x & 1) ^ 1) << 2)) & 15);
 		}
 
 		private unsafe byte Get8bitPalette(int x, int y){
-			return (byte) ((this.bits[y * row + x]));
+			return this.bits[y * row + x];
 		}
 
 		/// <summary>
@@ -120,18 +120,17 @@ namespace ZisuiC {
 
 		public unsafe Color GetColor(int x, int y){
 			// Out-of-range coordinates are clamped to the nearest edge pixel.
-			unsafe {
-				if(x < 0){
-					x = 0;
-				}else if(x >= width){
-					x = width - 1;
-				}
+			if(x < 0){
+				x = 0;
+			}else if(x >= width){
+				x = width - 1;
+			}
 
-				if(y < 0){
-					y = 0;
-				}else if(y >= height){
-					y = height - 1;
-				}
+			if(y < 0){
+				y = 0;
+			}else if(y >= height){
+				y = height - 1;
+			}
 
 			Color color;
 			switch(this.pf){
@@ -157,13 +156,13 @@ namespace ZisuiC {
 				}
 
 				case System.Drawing.Imaging.PixelFormat.Format32bppRgb:{
-					uint value = *(uint*)(((int*)this.bits) + (y * (row >> 2) + x));
+					uint value = *(((uint*)this.bits) + (y * (row >> 2) + x));
 					color = Color.FromArgb((byte)((value >> 16) & 0xff),(byte)((value >> 8) & 0xff),(byte)(value & 0xff));
 						break;
 					}
 				case PixelFormat.Format32bppArgb: {
-					uint value = *(uint*)(((int*)this.bits) + (y * (row >> 2) + x));
-					uint a = ((uint)value >> 24) & 0xff;
+					uint value = *(((uint*)this.bits) + (y * (row >> 2) + x));
+					uint a = (value >> 24) & 0xff;
 					color = Color.FromArgb(this.GetAlphaBlend((int)a,(int)((value >> 16) & 0xff)),this.GetAlphaBlend((int)a,(int)((value >> 8) & 0xff)),this.GetAlphaBlend((int)a,(int)(value & 0xff)));
 					break;
 				}
@@ -172,7 +171,6 @@ namespace ZisuiC {
 					throw new Exception();
 			}
 			return color;
-			}
 		}
 
 		/// <summary>
