@@ -137,10 +137,9 @@ namespace ZisuiC
 				return;
 			}
 
-			string DirSep = Path.DirectorySeparatorChar.ToString();
 			// Trimming then appending the separator ensures exactly one trailing separator,
 			// including for drive roots.
-			string ret = dlg.SelectedPath.TrimEnd(Path.DirectorySeparatorChar) + DirSep;
+			string ret = dlg.SelectedPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			if (sender == this.btnSrc)
 			{
 				this.txtSrc.Text = ret;
