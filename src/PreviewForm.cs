@@ -229,9 +229,8 @@ namespace ZisuiC {
 				mat.Scale((float)dw / bw, (float)dh / bh, MatrixOrder.Append);
 				mat.Translate(-(float)dw / 2, -(float)dh / 2, MatrixOrder.Append);
 				mat.Rotate(pos_rotate, MatrixOrder.Append);
-				// This simplifies to cw/2, ch/2, the client centre, which is also the rotation
-				// handle's pivot.
-				mat.Translate((float)((dw + cw - dw) / 2), (float)((dh + ch - dh) / 2), MatrixOrder.Append);
+				// The client centre is also the rotation handle's pivot.
+				mat.Translate(cw / 2, ch / 2, MatrixOrder.Append);
 				g.Transform = mat;
 				g.DrawImage(bmp, new Rectangle(0, 0, bw, bh), new Rectangle(0, 0, bw, bh), GraphicsUnit.Pixel);
 				g.ResetTransform();
